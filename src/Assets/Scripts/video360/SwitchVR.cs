@@ -152,7 +152,7 @@ public class SwitchVR : MonoBehaviour
 		hasMenuActive = value;
 	}
 
-	private void closeThreeSixty()
+	public void closeThreeSixty()
 	{
 		if (CardboardScript.VRModeEnabled) {
 			toggleVRView ();
