@@ -49,7 +49,10 @@ public class GalleryTests : SceneTest {
 	public void TappingAThumbnailJumpsToItsPicture() {
 		Run("Actions startGalleryMain 0", "Thumb(Clone)#3 isOn true");
 		Assert.Equal("4 / 4", Show("Counter text"));
-		Assert.Same(All("Thumb(Clone)")[3].transform, MarkerParent());
+		Run("Thumb(Clone)#1 isOn true");
+		Assert.Equal("2 / 4", Show("Counter text"));
+		Assert.Equal("False", Show("Thumb(Clone)#3 isOn"));
+		Assert.Same(All("Thumb(Clone)")[1].transform, MarkerParent());
 	}
 
 	[Fact]
