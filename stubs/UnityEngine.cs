@@ -716,23 +716,20 @@ namespace UnityEngine {
 		}
 
 		public void Call(string methodName, params object[] args) {
-			Print(methodName + "(" + string.Join(", ", args) + ")");
+			Ask<AndroidJavaObject>(methodName, args);
 		}
 
 		public T Call<T>(string methodName, params object[] args) {
-			return Print<T>(methodName + "(" + string.Join(", ", args) + ")", methodName, args);
+			return Ask<T>(methodName, args);
 		}
 
-		protected T Print<T>(string call, string member, object[] args) {
-			Print(call);
+		// Prints the call (of a field, where ARGS is null) and hands back what stands for its result.
+		protected T Ask<T>(string member, object[] args) {
+			Console.WriteLine("Java: " + className + "." + member + (args == null ? "" : "(" + string.Join(", ", args) + ")"));
 			if (typeof(T) == typeof(string)) {
 				return (T)(object)member;
 			}
-			return (T)(object)new AndroidJavaObject(className + "." + member, args);
-		}
-
-		protected void Print(string call) {
-			Console.WriteLine("Java: " + className + "." + call);
+			return (T)(object)new AndroidJavaObject(className + "." + member, args ?? new object[0]);
 		}
 	}
 
@@ -741,11 +738,11 @@ namespace UnityEngine {
 		}
 
 		public T CallStatic<T>(string methodName, params object[] args) {
-			return Print<T>(methodName + "(" + string.Join(", ", args) + ")", methodName, args);
+			return Ask<T>(methodName, args);
 		}
 
 		public T GetStatic<T>(string fieldName) {
-			return Print<T>(fieldName, fieldName, new object[0]);
+			return Ask<T>(fieldName, null);
 		}
 	}
 }
