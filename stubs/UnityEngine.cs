@@ -624,6 +624,8 @@ namespace UnityEngine {
 
 	public static class Application {
 		public static int targetFrameRate = -1;
+		// The app's version from the player settings.
+		public static string version = "1.0";
 		// The scene builders the host registered, by level.
 		public static Action[] levelBuilders = new Action[0];
 

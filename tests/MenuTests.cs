@@ -86,7 +86,7 @@ public class MenuTests : SceneTest {
 
 	[Fact]
 	public void VersionIsShownLoggedAndKept() {
-		string version = "v." + typeof(VersionScript).Assembly.GetName().Version;
+		string version = "v." + Application.version;
 		Assert.Equal(version, Show("Version Text.text"));
 		Assert.Contains("Currently running version is " + version, Output);
 		Run("Actions StartVR");

@@ -10,7 +10,7 @@ public class VersionScript : MonoBehaviour
         {
             if (version == null)
             {
-                version = "v." + System.Reflection.Assembly.GetExecutingAssembly().GetName().Version.ToString();
+                version = "v." + Application.version;
             }
             return version;
         }
