@@ -41,7 +41,7 @@ public class GalleryManager : MonoBehaviour
 	private int activeImagePosition;
 	
 	private RectTransform activeImage;	//canvas image corresponding to activeImagePosition
-	private RectTransform activeThumbIndiactor;
+	private RectTransform activeThumbIndicator;
 	
 	private string[] imageNames;
 	
@@ -291,16 +291,16 @@ public class GalleryManager : MonoBehaviour
 	
 	private void setThumbGalleryMarker()
 	{
-		if (activeThumbIndiactor != null) {
-			DestroyObject(activeThumbIndiactor.gameObject);
+		if (activeThumbIndicator != null) {
+			DestroyObject(activeThumbIndicator.gameObject);
 		}
 		
-		activeThumbIndiactor = Instantiate (ActiveImageMarker);
-		activeThumbIndiactor.SetParent(thumbFrames[activeImagePosition].transform);
+		activeThumbIndicator = Instantiate (ActiveImageMarker);
+		activeThumbIndicator.SetParent(thumbFrames[activeImagePosition].transform);
 		
-		activeThumbIndiactor.transform.localScale = Vector3.one;
-		activeThumbIndiactor.sizeDelta = new Vector2 (thumbFrames [activeImagePosition].rect.width, 15);
-		activeThumbIndiactor.anchoredPosition = new Vector2 (0, 0);
+		activeThumbIndicator.transform.localScale = Vector3.one;
+		activeThumbIndicator.sizeDelta = new Vector2 (thumbFrames [activeImagePosition].rect.width, 15);
+		activeThumbIndicator.anchoredPosition = new Vector2 (0, 0);
 		
 		//Required position that would center the image:
 		float newPosition = Mathf.Round(-thumbFrames [activeImagePosition].anchoredPosition.x + screenWidth / 2);
