@@ -138,15 +138,15 @@ public class SwitchVR : MonoBehaviour
 			deltaTimeSinceLastMenuAction = 0;
 		}
 		
-		buttonPlayPause.gameObject.SetActive (value);
+		buttonPlayPause.SetActive (value);
 		if (!SystemInfo.deviceModel.Contains("iPad")) {
 			buttonCardBoardSwitch.SetActive (value);
 		}
 		
-		buttonRevert.gameObject.SetActive (value);
-		buttonClose.gameObject.SetActive (value);
+		buttonRevert.SetActive (value);
+		buttonClose.SetActive (value);
 		if (buttonReset != null) {
-			buttonReset.gameObject.SetActive(value);
+			buttonReset.SetActive(value);
 		}
 		
 		hasMenuActive = value;
