@@ -365,9 +365,9 @@ public class GalleryManager : MonoBehaviour
 			
 			//Add a listener for that toggle on value change:
 			toggle.group = thisToggleGroup;
-			int tempInt = i; //for scoping it right
+			int pictureIndex = i; //for scoping it right
 			toggle.onValueChanged.AddListener(delegate(bool b) {
-				switchPicture(tempInt);
+				switchPicture(pictureIndex);
 			});
 			
 			toggle.GetComponent<Image>().sprite = thumbSprites [i];
